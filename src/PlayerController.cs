@@ -93,5 +93,6 @@ public class PlayerController : Singleton<PlayerController> {
 	}
 
 	public void updateScoreAccordingToLevel() {
+		playerScore += 10 * playerLevel;
 	}
 }

@@ -106,10 +106,20 @@ public class SceneController : MonoBehaviour
 	}
 	void LoadSceneDetails()
 	{
+		levelTime = 31;
+		levelTargets = 4;
+		Singleton<PlayerController>.Instance.playerTurns = 5;
 	}
 	void LoadNextlevel()
 	{
-		
+		Singleton<PlayerController>.Instance.IncrementPlayerLevel();
+		DeletePreviousState();
+		LoadSceneDetails();
+		levelTargetsAchieved = 0;
+		currentLevel = Singleton<PlayerController>.Instance.playerLevel;
+		refTopBar.SetAllData(levelTime,Singleton<PlayerController>.Instance.playerLevel,Singleton<PlayerController>.Instance.playerTurns,Singleton<PlayerController>.Instance.playerScore);
+		LoadTargetsAccordingToLevel();
+		LoadLevelWithDelay();
 	}
 	void LoadLevelWithDelay()
 	{
@@ -304,9 +314,10 @@ public class SceneController : MonoBehaviour
 		int t = PlayerPrefs.GetInt("sound");
 		if(t == 1)
 		{
+			// Stopped while "sound" is still 1, as stopBackgroundMusic only stops then.
+			Singleton<SoundManager>.Instance.stopBackgroundMusic();
 			PlayerPrefs.SetInt("sound",0);
 			soundSprite.spriteName="sound_button1";
-			Singleton<SoundManager>.Instance.stopBackgroundMusic();
 		}
 		else
 		{
