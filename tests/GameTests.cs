@@ -5,12 +5,13 @@ using System.Linq;
 using Xunit;
 
 /// <summary>Each test runs the example program as a user does: a fresh folder, commands on standard input.</summary>
-public class GameTests {
+public class GameTests : IDisposable {
 	const string StartLevel = "SceneRoot PlayPressed;SummaryWindow PlayBtnClicked;";
 	const string FourHits = "move GunRoot -4 2;SceneRoot ShootTarget;move GunRoot -2 2;SceneRoot ShootTarget;move GunRoot 0 2;SceneRoot ShootTarget;move GunRoot 2 2;SceneRoot ShootTarget;";
 	const string Miss = "move GunRoot 10 10;SceneRoot ShootTarget;";
 
 	readonly string dir = Directory.CreateTempSubdirectory().FullName;
+	public void Dispose() { Directory.Delete(dir, true); }
 
 	string Run(string commands, string size = "") {
 		var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll") + " " + size) {
