@@ -59,8 +59,7 @@ namespace UnityEngine {
 		public T AddComponent<T>() where T : Component => Add((T)Activator.CreateInstance(typeof(T), true));
 		public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
 		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-		public T[] GetComponentsInChildren<T>() => activeSelf ? GetComponents<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray() : new T[0];
-		IEnumerable<T> GetComponents<T>() => comps.OfType<T>();
+		public T[] GetComponentsInChildren<T>() => activeSelf ? comps.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray() : new T[0];
 		public void SendMessage(string methodName, object value = null) {
 			Host.Send(this, methodName, value == null ? new object[0] : new[] { value });
 		}
@@ -183,7 +182,6 @@ namespace UnityEngine {
 		public static Touch GetTouch(int index) => touches[index];
 	}
 	public static class Time {
-		public static float time => (float)Host.now;
 		public static float deltaTime;
 		public static float timeScale = 1;
 	}
@@ -237,7 +235,7 @@ namespace UnityEngine {
 			for (int i = 0; i < scene.Count; i++)
 				foreach (var b in Live(scene[i]).Where(b => !b.started)) { b.started = true; Call(b, "Start", new object[0]); }
 			foreach (var b in scene.ToList().SelectMany(Live).Where(b => b.started)) Call(b, "Update", new object[0]);
-			foreach (var t in timers.ToList().Where(t => t.due <= now + Epsilon)) {
+			foreach (var t in timers.ToList().Where(t => t.due <= now + Epsilon && timers.Contains(t))) {
 				if (!t.owner) { timers.Remove(t); continue; }
 				if (t.rate > 0) t.due += t.rate; else timers.Remove(t);
 				Call(t.owner, t.method, new object[0]);
