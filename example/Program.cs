@@ -81,7 +81,7 @@ static class Program {
 		gameOver.levelReached = Label("LevelReached", gameOver.gameObject);
 		gameOver.allienShooted = Label("TargetsShot", gameOver.gameObject);
 		gameOver.pointsScored = Label("Points", gameOver.gameObject);
-		gameOver.bulletsMissed = Label("ShotsUsed", gameOver.gameObject);
+		gameOver.bulletsMissed = Label("BulletsMissed", gameOver.gameObject);
 		Asset("GameOver", gameOver.gameObject);
 		Asset("LevelCompleteLabel", Label("", null, "Level complete").gameObject);
 		scene.moreGamesRoot = Asset("MoreGamesRoot", Label("", null, "More games").gameObject);

@@ -45,8 +45,9 @@ public class ResetPlane : MonoBehaviour {
         }
         else if (other.gameObject.name == "plane2EndPosion")
         {
-            // Plane2 is never moved here.
+            // Plane2 goes 10 units below plane1 the same way.
             Debug.Log("plane2 triggered");
+            plane2.transform.localPosition = new Vector3(plane1.transform.localPosition.x - 10, plane1.transform.localPosition.y, plane1.transform.localPosition.z);
         }
     }
 }

@@ -178,9 +178,9 @@ public class SceneController : MonoBehaviour
 			
 			refTopBar.setScore(Singleton<PlayerController>.Instance.playerScore);
 			refTopBar.setShotscount(Singleton<PlayerController>.Instance.playerTurns);
-			// When this shot used the last turn, the level ends and the target check below is
-			// skipped.
-			if(Singleton<PlayerController>.Instance.playerTurns ==0)
+			// When this shot used the last turn and the targets are not all hit, the level ends and
+			// the target check below is skipped.
+			if(Singleton<PlayerController>.Instance.playerTurns ==0 && levelTargetsAchieved < levelTargets)
 			{
 				EndLevel();
 				return;
@@ -205,8 +205,8 @@ public class SceneController : MonoBehaviour
 		gameOverscreen.transform.parent=GameObject.FindWithTag("cam2DPanel").transform;
 		gameOverscreen.transform.localPosition= new Vector3(25,51,-30);
 		gameOverscreen.transform.localScale=new Vector3(1,1,1);
-		// Shots used is 5 minus turns left, e.g. 2 left gives 3.
-		gameOverscreen.GetComponent<GameOverUIController>().SetUIData(currentLevel,PlayerPrefs.GetInt("totalKilled"),Singleton<PlayerController>.Instance.playerScore,5-Singleton<PlayerController>.Instance.playerTurns);
+		// Bullets missed is 5 minus turns left minus hits, e.g. 2 left after 2 hits gives 1.
+		gameOverscreen.GetComponent<GameOverUIController>().SetUIData(currentLevel,PlayerPrefs.GetInt("totalKilled"),Singleton<PlayerController>.Instance.playerScore,5-Singleton<PlayerController>.Instance.playerTurns-levelTargetsAchieved);
 		// Runs after SetUIData, because the reset clears currentLevel and the player state the
 		// screen reads.
 		ResetToFirstLevel ();
@@ -288,7 +288,8 @@ public class SceneController : MonoBehaviour
 			Time.timeScale=0;
 
 		}
-		else{
+		else if(!pauseRoot.activeSelf){
+			// Under the pause screen time stays stopped until Resume.
 			Time.timeScale=1;
 		}
 	}

@@ -43,6 +43,7 @@ public class SoundManager : Singleton<SoundManager>
 						setMusicVolume (PlayerPrefs.GetFloat ("musicVolume"));
 				} else {
 						PlayerPrefs.SetFloat ("musicVolume", 0.4f);
+						setMusicVolume (0.4f);
 				}
 
 				if (PlayerPrefs.HasKey ("sfxVolume")) {
@@ -71,7 +72,7 @@ public class SoundManager : Singleton<SoundManager>
 				} else {
 						PlayerPrefs.SetInt ("SCUnityisSFXOn", 1);
 				}
-
+				PlayerPrefs.Save ();
 		}
 
 		public void OnApplicationQuit ()
@@ -89,8 +90,7 @@ public class SoundManager : Singleton<SoundManager>
 						PlayerPrefs.SetInt ("SCUnityisSFXOn", 1);
 				}
 		
-				// Only quit flushes to disk. The pause handler sets the values but does not save
-				// them.
+				// Saved here and on pause, so a killed app keeps the values.
 				PlayerPrefs.Save ();
 		}
 
@@ -102,7 +102,7 @@ public class SoundManager : Singleton<SoundManager>
 
 		public void playBackGroundMusicWithFileName (string clipName)
 		{
-				AudioClip backGroundMusic = Resources.Load ("Sounds/Bg") as AudioClip;
+				AudioClip backGroundMusic = Resources.Load ("Sounds/" + clipName) as AudioClip;
 				if (PlayerPrefs.GetInt ("sound") == 1) 
 				{
 					stopBackgroundMusic ();
@@ -135,14 +135,15 @@ public class SoundManager : Singleton<SoundManager>
 		{
 				float vol;
 				if (source.audio.volume > 0.0f) {
-						vol = 1.0f;
+						vol = sfxVolume / source.audio.volume;
 				}
 				else {
 
 						vol = sfxVolume / 0.001f;
 				}
-				// Effects share the music source, so they play at the music volume.
-				source.PlayOneShot (clip, 1.0f);
+				// Effects share the music source and PlayOneShot scales by its volume, so dividing by
+				// it plays them at sfxVolume.
+				source.PlayOneShot (clip, vol);
 		}
 
 		float sfxVolume = 1.0f;

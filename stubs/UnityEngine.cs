@@ -134,7 +134,7 @@ namespace UnityEngine {
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { Debug.Log("PlayOneShot " + (clip ? clip.name : "null")); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { Debug.Log("PlayOneShot " + (clip ? clip.name : "null") + " volume=" + volume * volumeScale); }
 	}
 
 	public struct Vector3 {

@@ -31,7 +31,7 @@ public class GameTests : IDisposable {
 	public void Start_WritesMissingProgressPlaysMusicAndAppliesSavedVolumes() {
 		var screen = Shows("show")[0];
 		Assert.Contains("sprite=sound_button\n", screen);
-		Assert.Contains("audio=Bg playing volume=1\n", screen);
+		Assert.Contains("audio=Bg playing volume=0.4\n", screen);
 		foreach (var key in new[] { "PlayerLevel=1", "PlayerScore=0", "PlayerHealth=5", "sound=1", "totalKilled=0" }) Assert.Contains(key, Prefs);
 		Run("SoundManager setMusicVolume 0.5;SoundManager persistSettings");
 		Assert.Contains("audio=Bg playing volume=0.5\n", Shows("show")[0]);
@@ -100,7 +100,7 @@ public class GameTests : IDisposable {
 	[Fact]
 	public void GameOver_ShowsTotalsAcrossLevelsAndResetsPlayer() {
 		var output = Run(StartLevel + FourHits + "move GunRoot -4 2;SceneRoot ShootTarget;wait 36;show");
-		Assert.Contains("GameOver(Clone) (25, 51, -30)\n      LevelReached (0, 0, 0) label=2\n      TargetsShot (0, 0, 0) label=5\n      Points (0, 0, 0) label=60\n      ShotsUsed (0, 0, 0) label=1\n", output);
+		Assert.Contains("GameOver(Clone) (25, 51, -30)\n      LevelReached (0, 0, 0) label=2\n      TargetsShot (0, 0, 0) label=5\n      Points (0, 0, 0) label=60\n      BulletsMissed (0, 0, 0) label=0\n", output);
 		Assert.Contains("Ad: Chartboost", output);
 		foreach (var key in new[] { "PlayerLevel=1", "PlayerScore=0", "PlayerHealth=5" }) Assert.Contains(key, Prefs);
 	}
@@ -139,10 +139,11 @@ public class GameTests : IDisposable {
 	}
 
 	[Fact]
-	public void LeavingApp_StopsAndRestartsTimeAndWritesInvertedFlags() {
-		var screens = Shows("pause true;show;pause false;show");
+	public void LeavingApp_StopsAndRestartsTime_NotUnderPauseScreen_WritesInvertedFlags() {
+		var screens = Shows("pause true;show;pause false;show;SceneRoot pausePressed;pause true;pause false;show");
 		Assert.StartsWith("0\n", screens[0]);
 		Assert.StartsWith("1\n", screens[1]);
+		Assert.StartsWith("0\n", screens[2]);
 		Assert.Contains("SCUnityisMusicOn=1", Prefs);
 		Assert.Contains("SCUnityisSFXOn=1", Prefs);
 	}
@@ -183,24 +184,25 @@ public class GameTests : IDisposable {
 	}
 
 	[Fact]
-	public void Ground_Plane1TriggerMovesPlane1_OthersOnlyLogged() {
+	public void Ground_EndTriggersMoveEachPlaneBehindTheOther_OthersOnlyLogged() {
 		var output = Run(StartLevel + "Ground OnTriggerEnter plane1EndPosion;Ground OnTriggerEnter plane2EndPosion;Ground OnTriggerEnter Target1;show");
 		Assert.Contains("plane1 triggered", output);
 		Assert.Contains("plane2 triggered", output);
 		Assert.Contains("\nTarget1\n", output);
-		Assert.Contains("plane1 (-5, 0, 0)\n  plane2 (5, 0, 0)\n", output);
+		Assert.Contains("plane1 (-5, 0, 0)\n  plane2 (-15, 0, 0)\n", output);
 	}
 
 	[Fact]
 	public void SoundManager_PlaysClipsFadesPausesAndPersists() {
-		var output = Run("SoundManager playClipWithFileName Jump;SoundManager playFoot;SoundManager playJump;SoundManager playClip;SoundManager playClipWithFile FootStep;"
-			+ "SoundManager FadeAudio 1 Out;wait 1.2;show;SoundManager FadeAudio 1 In;wait 1.2;SoundManager pauseMusic;show;SoundManager resumeMusic;show;"
+		var output = Run("SoundManager setSfxVolume 0.5;SoundManager playClipWithFileName Jump;SoundManager playFoot;SoundManager playJump;SoundManager playClip;SoundManager playClipWithFile FootStep;"
+			+ "SoundManager FadeAudio 1 Out;wait 1.2;show;SoundManager FadeAudio 1 In;wait 1.2;SoundManager pauseMusic;show;SoundManager resumeMusic;show;SoundManager playBackGroundMusicWithFileName Jump;show;"
 			+ "SoundManager setSfxVolume 3;SoundManager persistSettings");
-		Assert.Contains("PlayOneShot Jump\nPlayOneShot FootStep\nPlayOneShot Jump\nPlayOneShot Shot\nPlayOneShot FootStep\n", output);
+		Assert.Contains("PlayOneShot Jump volume=0.5\nPlayOneShot FootStep volume=0.5\nPlayOneShot Jump volume=0.5\nPlayOneShot Shot volume=0.5\nPlayOneShot FootStep volume=0.5\n", output);
 		var screens = output.Split("timeScale ");
 		Assert.Contains("audio=Bg playing volume=0\n", screens[1]);
 		Assert.Contains("audio=Bg stopped volume=1\n", screens[2]);
 		Assert.Contains("audio=Bg playing volume=1\n", screens[3]);
+		Assert.Contains("audio=Jump playing", screens[4]);
 		Assert.Contains("sfxVolume=1\n", Prefs);
 		Assert.Contains("musicVolume=1\n", Prefs);
 	}
@@ -232,11 +234,10 @@ public class GameTests : IDisposable {
 	}
 
 	[Fact]
-	public void LastTurn_EndsLevelBeforeHitCheck_AndNoTurnsLeftEndsItAgain() {
-		var output = Run(StartLevel + Miss + FourHits + "show;SceneRoot ShootTarget");
-		Assert.DoesNotContain("LevelCompleteLabel", output);
-		Assert.Contains("GameOver(Clone)", output);
-		Assert.Contains("Points (0, 0, 0) label=40\n      ShotsUsed (0, 0, 0) label=5\n", output);
+	public void LastTurn_CompletesLevelOnFourthHit_ElseEndsIt_AndNoTurnsLeftEndsItAgain() {
+		var output = Run(StartLevel + Miss + FourHits + string.Concat(Enumerable.Repeat(Miss, 5)) + "show;SceneRoot ShootTarget");
+		Assert.Contains("LevelCompleteLabel", output);
+		Assert.Contains("LevelReached (0, 0, 0) label=2\n      TargetsShot (0, 0, 0) label=4\n      Points (0, 0, 0) label=40\n      BulletsMissed (0, 0, 0) label=5\n", output);
 		Assert.Equal(2, output.Split("Ad: Chartboost").Length - 1);
 	}
 
