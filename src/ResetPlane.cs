@@ -32,7 +32,7 @@ public class ResetPlane : MonoBehaviour {
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
-        Debug.Log(string.Empty + other.name);
+        Debug.Log(other.name);
 
         //if object's name equal to plane1EndPosion
         if (other.gameObject.name == "plane1EndPosion")
