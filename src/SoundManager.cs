@@ -159,8 +159,8 @@ public class SoundManager : Singleton<SoundManager>
 			{
 				// Loads "Sounds/" plus the name, e.g. "Shot" gives "Sounds/Shot". A missing clip
 				// loads as null.
-				AudioClip EarnholeSound = Resources.Load ("Sounds/"+clipName) as AudioClip;
-				playClipWithAudioClip (EarnholeSound);
+				AudioClip clip = Resources.Load ("Sounds/"+clipName) as AudioClip;
+				playClipWithAudioClip (clip);
 			}
 		}
 		public void playFoot ()
